@@ -1,0 +1,18 @@
+using ASCIITranslatorConfigTool.Utils;
+using ASCIITranslatorConfigTool.ViewModels;
+
+namespace ASCIITranslatorConfigTool.Views
+{
+    /// <summary>
+    /// The view for custom situation generation
+    /// </summary>
+    public partial class CustomSituationsView
+    {
+        public CustomSituationsView()
+        {
+            DataContext = ViewModelLocator.Resolve<CustomSituationsViewModel>();
+
+            InitializeComponent();
+        }
+    }
+}
