@@ -1,9 +1,9 @@
 using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
-using Pelco.Phoenix.Common.Interfaces;
-using Pelco.Phoenix.Common.ViewModel;
+using CommonServiceLocator;
+using Dranetia.Phoenix.Common.Interfaces;
+using Dranetia.Phoenix.Common.ViewModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -2,7 +2,7 @@ using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Utils;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -445,7 +445,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             }
             else
             {
-                SelectedParameterType = command.Parameter.Type == "int" ? CommandParameterTypes.Integer : CommandParameterTypes.Time;
+                SelectedParameterType = command.Parameter.Type == "int" ? CommandParameterTypes.Integer : CommandParameterTypes.DateTime;
             }
 
             ParameterValue = String.Empty;

@@ -1,7 +1,7 @@
 using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.Settings;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.ViewModel;
 using System.Collections.ObjectModel;

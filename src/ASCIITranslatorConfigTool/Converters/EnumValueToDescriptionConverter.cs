@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-using Pelco.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Extensions;
 
 namespace ASCIITranslatorConfigTool.Converters
 {

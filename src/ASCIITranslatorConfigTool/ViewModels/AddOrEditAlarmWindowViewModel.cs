@@ -2,7 +2,7 @@ using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.Interfaces;
 using System.Collections.ObjectModel;
 using System.Linq;

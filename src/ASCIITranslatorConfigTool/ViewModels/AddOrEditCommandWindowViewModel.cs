@@ -4,7 +4,7 @@ using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Utils;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.ViewModel;

@@ -10,13 +10,12 @@ using ASCIITranslatorConfigTool.Services.VideoXpert;
 using ASCIITranslatorConfigTool.Utils;
 using ASCIITranslatorConfigTool.Utils.Logging;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
-using Pelco.Phoenix.Common;
-using Pelco.Phoenix.Common.Dialogs;
-using Pelco.Phoenix.Common.Resources;
-using Pelco.Phoenix.Common.Services.ModalDialog;
-using Pelco.Phoenix.Common.ViewModel;
-using Pelco.Phoenix.Common.Windows;
+using CommonServiceLocator;
+using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.Common.Resources;
+using Dranetia.Phoenix.Common.Services.ModalDialog;
+using Dranetia.Phoenix.Common.ViewModel;
+using Dranetia.Phoenix.Common.Windows;
 using VxSdkNet;
 
 namespace ASCIITranslatorConfigTool.ViewModels
@@ -429,7 +428,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             {
                 var deleteDeviceVm = new DeleteOptionSelectionWindowViewModel(VxService.IsLoggedIn, true, $"the alarm \"{SelectedAlarm.Name}\"", "Alarm");
                 DialogService.ShowModalDialog<Windows.DeleteOptionSelectionWindow>(deleteDeviceVm, null);
-                if (deleteDeviceVm.Result == Utils.DeviceDeleteOptions.None)
+                if (deleteDeviceVm.Result == Utils.DeviceDeleteOptions.Cancel)
                 {
                     return;
                 }

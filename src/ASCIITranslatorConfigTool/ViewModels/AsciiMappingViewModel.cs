@@ -7,7 +7,7 @@ using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
 using Dranetia.Phoenix.Common.Windows;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.VideoXpert;

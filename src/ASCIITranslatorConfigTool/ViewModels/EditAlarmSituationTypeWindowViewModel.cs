@@ -4,8 +4,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
     using ASCIITranslatorConfigTool.Services.Settings;
     using ASCIITranslatorConfigTool.Utils;
     using GalaSoft.MvvmLight.Command;
-    using GalaSoft.MvvmLight.Messaging;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Dranetia.Phoenix.Common.Collections;
     using Dranetia.Phoenix.Common.Interfaces;
     using Dranetia.Phoenix.Common.ViewModel;

@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -8,13 +8,12 @@ using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
 using ASCIITranslatorConfigTool.Utils;
 using ASCIITranslatorConfigTool.Utils.Logging;
-using Pelco.Phoenix.Common;
-using Pelco.Phoenix.Common.Components;
-using Pelco.Phoenix.Common.Dialogs;
-using Pelco.Phoenix.Common.ViewModel;
-using Pelco.Phoenix.Common.Windows;
+using Dranetia.Phoenix.Common.Components;
+using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.Common.ViewModel;
+using Dranetia.Phoenix.Common.Windows;
 using Prism.Commands;
-using VxSdkNet.Results;
+using static VxSdkNet.Results;
 
 namespace ASCIITranslatorConfigTool.ViewModels
 {
@@ -128,7 +127,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             set { Set(ref _baudRate, value); }
         }
 
-        public bool CanEnableResponses => IsSerialPortEnabled || (IsEthernetEnabled && EthernetConnectionType != EthernetConnectionTypes.Tcp);
+        public bool CanEnableResponses => IsSerialPortEnabled || (IsEthernetEnabled && EthernetConnectionType != EthernetConnectionTypes.TCP);
 
         public DataBitOptions DataBit
         {
@@ -769,20 +768,20 @@ namespace ASCIITranslatorConfigTool.ViewModels
             IsLicenseExpired = false;
             VxLoginStatus = string.Empty;
 
-            if (result == Value.SUCCESS)
+            if (result == Value.OK)
                 return; // Don't display login message for success
 
-            if (result == Value.LICENSE_EXPIRED)
+            if (result == Value.LicenseExpired)
             {
                 IsLicenseExpired = true;
                 VxLoginStatus = "Failed to connect to VideoXpert system: License Expired";
             }
-            else if (result == Value.GRACE_PERIOD_EXPIRED)
+            else if (result == Value.LicenseGracePeriodExpired)
             {
                 IsLicenseExpired = true;
                 VxLoginStatus = "Failed to connect to VideoXpert system: License Grace Period Expired";
             }
-            else if (result == Value.LICENSE_IN_GRACE_PERIOD)
+            else if (result == Value.SdkLicenseGracePeriodActive)
             {
                 IsGracePeriodActive = true;
                 VxLoginStatus = $"License grace period active. Expires: {VxService.TestConnectionGraceLicenseExpirationTime:u}";

@@ -10,7 +10,7 @@ using ASCIITranslatorConfigTool.Utils;
 using ASCIITranslatorConfigTool.Utils.Logging;
 using ASCIITranslatorConfigTool.Windows;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Resources;

@@ -6,7 +6,7 @@ using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
 using ASCIITranslatorConfigTool.Utils;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.ViewModel;
 using VxSdkNet;

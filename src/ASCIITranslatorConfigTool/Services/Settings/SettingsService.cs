@@ -18,15 +18,17 @@ using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Properties;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
 using ASCIITranslatorConfigTool.Utils.Logging;
-using Microsoft.Practices.ServiceLocation;
-using Pelco.Phoenix.Common.Dialogs;
-using Pelco.Phoenix.Common.Windows;
+using CommonServiceLocator;
+using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.Common.Windows;
 using ASCIIEvents;
-using Log = Pelco.Phoenix.Common.Logging.Log;
+using Log = Dranetia.Phoenix.Common.Logging.Log;
 
 
 namespace ASCIITranslatorConfigTool.Services.Settings
 {
+  using Settings = ASCIITranslatorConfigTool.Properties.Settings;
+
   internal class SettingsService : ISettingsService
   {
     private const string StartEncodedString = "!!!";

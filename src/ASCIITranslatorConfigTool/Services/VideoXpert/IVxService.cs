@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using VxSdkNet;
-using VxSdkNet.Results;
+using static VxSdkNet.Results;
 
 namespace ASCIITranslatorConfigTool.Services.VideoXpert
 {

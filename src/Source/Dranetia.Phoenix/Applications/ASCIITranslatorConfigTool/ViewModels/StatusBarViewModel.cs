@@ -2,9 +2,9 @@ using System;
 using System.Text.RegularExpressions;
 using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Dranetia.Phoenix.Common.ViewModel;
-using VxSdkNet.Results;
+using static VxSdkNet.Results;
 
 namespace ASCIITranslatorConfigTool.ViewModels
 {
@@ -83,7 +83,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             IsGracePeriodActive = false;
             IsLicenseExpired = false;
             VxLoginStatus = string.Empty;
-            if (result == Value.SuccCode)
+            if (result == Value.OK)
                 return;
             if (result == Value.LicenseExpired)
             {
@@ -95,7 +95,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
                 IsLicenseExpired = true;
                 VxLoginStatus = "Failed to connect to VideoXpert system: License Grace Period Expired";
             }
-            else if (result == Value.LicenseGracePeriodActive)
+            else if (result == Value.SdkLicenseGracePeriodActive)
             {
                 IsGracePeriodActive = true;
                 VxLoginStatus = $"License grace period active. Expires: {VxService.GraceLicenseExpirationTime:u}";
