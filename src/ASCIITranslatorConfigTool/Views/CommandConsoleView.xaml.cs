@@ -16,5 +16,8 @@ namespace ASCIITranslatorConfigTool.Views
 
             InitializeComponent();
         }
+
+        private void CommandsOnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+            ((CommandConsoleViewModel)DataContext).NameSelectionChangedCommand.Execute(e);
     }
 }

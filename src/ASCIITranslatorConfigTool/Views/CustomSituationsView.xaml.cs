@@ -1,3 +1,4 @@
+using System.Windows.Controls;
 using ASCIITranslatorConfigTool.Utils;
 using ASCIITranslatorConfigTool.ViewModels;
 
@@ -14,5 +15,8 @@ namespace ASCIITranslatorConfigTool.Views
 
             InitializeComponent();
         }
+
+        private void SituationsOnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+            ((CustomSituationsViewModel)DataContext).CellsChangedCommand.Execute((DataGrid)sender);
     }
 }

@@ -1,3 +1,5 @@
+using System.Windows.Controls;
+using ASCIITranslatorConfigTool.ViewModels;
 using Dranetia.Phoenix.Common.Interfaces;
 
 namespace ASCIITranslatorConfigTool.Windows
@@ -8,5 +10,8 @@ namespace ASCIITranslatorConfigTool.Windows
         {
             InitializeComponent();
         }
+
+        private void NameOnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+            (DataContext as AddOrEditCommandWindowViewModel)?.NameSelectionChangedCommand.Execute(e);
     }
 }
