@@ -50,7 +50,7 @@ namespace VxSdkNet
         public Results.Value Login(string authToken) => Results.Value.LicenseGracePeriodExpired;
 
         public Results.Value DeleteSituation(Situation situation) =>
-            Situations.Remove(situation) ? Results.Value.OK : Results.Value.Unknown;
+            Situations.Remove(situation) ? Results.Value.OK : Results.Value.UnknownError;
 
         public void Dispose()
         {
@@ -65,11 +65,11 @@ namespace VxSdkNet
     {
         public enum Value
         {
-            Unknown,
             OK,
             SdkLicenseGracePeriodActive,
             LicenseExpired,
-            LicenseGracePeriodExpired
+            LicenseGracePeriodExpired,
+            UnknownError
         }
     }
 
