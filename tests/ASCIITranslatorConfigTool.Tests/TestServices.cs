@@ -10,6 +10,8 @@ using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Services.VideoXpert;
 using ASCIITranslatorConfigTool.Utils;
 using CommonServiceLocator;
+using Dranetia.Phoenix.Common.Components;
+using Dranetia.Phoenix.Common.Interfaces;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,11 +31,11 @@ namespace ASCIITranslatorConfigTool.Tests
             var serviceFolder = Directory.CreateDirectory(Path.Combine(Folder, "service")).FullName;
 
             // The service's files are named folder + @"\" + file. Here FileStream takes that as one file name and
-            // XDocument.Load as a folder and a file, as Windows does: link the one to the other.
+            // XDocument.Load as a folder and a file, as Windows does: link the second to the first.
             if (Path.DirectorySeparatorChar == '/')
             {
                 foreach (var name in ConfigurationFiles)
-                    symlink(Path.Combine(serviceFolder, name), FilePath(name));
+                    symlink(FilePath(name), Path.Combine(serviceFolder, name));
             }
 
             Locator = new AppServiceLocator();
@@ -91,7 +93,28 @@ namespace ASCIITranslatorConfigTool.Tests
 
         public void Dispose()
         {
+            Properties.Settings.Default.Reset();
             Directory.Delete(Folder, true);
         }
+    }
+
+    /// <summary>
+    ///     A dialog window as the view models see it.
+    /// </summary>
+    internal sealed class TestWindow : ICloseable
+    {
+        public bool? DialogResult { get; set; }
+
+        public bool IsClosed { get; private set; }
+
+        public void Close() => IsClosed = true;
+    }
+
+    /// <summary>
+    ///     The password box as the view models see it.
+    /// </summary>
+    internal sealed class TestPasswordBox : IHaveMaskedText
+    {
+        public string MaskedText { get; set; }
     }
 }
