@@ -19,21 +19,16 @@ namespace VxSdkNet
     {
         public VXSystem(string host, ushort port, bool useSsl, string licenseKey)
         {
-            Host = host;
-            Port = port;
-            UseSsl = useSsl;
-            LicenseKey = licenseKey;
         }
 
-        public event InternalEventCallback InternalEvent;
-
-        public string Host { get; }
-
-        public ushort Port { get; }
-
-        public bool UseSsl { get; }
-
-        public string LicenseKey { get; }
+        /// <summary>
+        ///     Raised on the SDK's connection events; a system that never logs in raises none.
+        /// </summary>
+        public event InternalEventCallback InternalEvent
+        {
+            add { }
+            remove { }
+        }
 
         public DateTime GraceLicenseExpirationTime { get; } = DateTime.MinValue;
 
@@ -54,7 +49,6 @@ namespace VxSdkNet
 
         public void Dispose()
         {
-            InternalEvent = null;
         }
     }
 
