@@ -928,7 +928,6 @@ namespace ASCIITranslatorConfigTool.ViewModels
             switch (action.Name)
             {
                 case ActionNames.SetLayout:
-                    SelectedLayout = CellLayouts.CellLayout1x1;
                     if (SelectedMonitor == null && MonitorList.Count > 0)
                     {
                         ErrorText = "The Monitor can not be empty.";
