@@ -22,29 +22,11 @@ namespace ASCIITranslatorConfigTool.Utils
 
         public static string GetSerialParityString(SerialParityOptions parity) => parity.ToString();
 
-        public static BaudRateOptions GetBaudRate(int baudRate)
-        {
-            foreach (BaudRateOptions option in Enum.GetValues(typeof(BaudRateOptions)))
-            {
-                if (GetBaudRateNumber(option) == baudRate)
-                    return option;
-            }
-
-            return BaudRateOptions.BaudRate9600;
-        }
+        public static BaudRateOptions GetBaudRate(int baudRate) => GetOption(baudRate, BaudRateOptions.BaudRate9600);
 
         public static int GetBaudRateNumber(BaudRateOptions baudRate) => int.Parse(baudRate.GetDescription());
 
-        public static DataBitOptions GetDataBit(int dataBits)
-        {
-            foreach (DataBitOptions option in Enum.GetValues(typeof(DataBitOptions)))
-            {
-                if (GetDataBitNumber(option) == dataBits)
-                    return option;
-            }
-
-            return DataBitOptions.DataBit8;
-        }
+        public static DataBitOptions GetDataBit(int dataBits) => GetOption(dataBits, DataBitOptions.DataBit8);
 
         public static int GetDataBitNumber(DataBitOptions dataBit) => int.Parse(dataBit.GetDescription());
 
@@ -72,6 +54,20 @@ namespace ASCIITranslatorConfigTool.Utils
                 default:
                     return "One";
             }
+        }
+
+        /// <summary>
+        ///     The option whose [Description] is the number, else the fallback
+        /// </summary>
+        private static T GetOption<T>(int number, T fallback) where T : Enum
+        {
+            foreach (T option in Enum.GetValues(typeof(T)))
+            {
+                if (option.GetDescription() == number.ToString())
+                    return option;
+            }
+
+            return fallback;
         }
     }
 }
