@@ -14,7 +14,7 @@ namespace Dranetia.Phoenix.Common.Windows
     {
         public void ShowErrorDialog(ErrorDialogViewModel viewModel)
         {
-            new ConfirmationDialog { DataContext = viewModel }.ShowDialog();
+            ShowConfirmationDialog(viewModel);
         }
 
         public bool? ShowConfirmationDialog(ConfirmationDialogViewModel viewModel)
