@@ -28,14 +28,14 @@ namespace ASCIITranslatorConfigTool.Tests
         public TestServices()
         {
             Folder = Path.Combine(Path.GetTempPath(), "ascii-tool-tests-" + Guid.NewGuid().ToString("N"));
-            var serviceFolder = Directory.CreateDirectory(Path.Combine(Folder, "service")).FullName;
+            _serviceFolder = Directory.CreateDirectory(Path.Combine(Folder, "service")).FullName;
 
             // The service's files are named folder + @"\" + file. Here FileStream takes that as one file name and
             // XDocument.Load as a folder and a file, as Windows does: link the second to the first.
             if (Path.DirectorySeparatorChar == '/')
             {
                 foreach (var name in ConfigurationFiles)
-                    symlink(FilePath(name), Path.Combine(serviceFolder, name));
+                    symlink(FilePath(name), Path.Combine(_serviceFolder, name));
             }
 
             Locator = new AppServiceLocator();
@@ -51,6 +51,8 @@ namespace ASCIITranslatorConfigTool.Tests
             "AlarmConfiguration.xml", "ASCIICommandConfiguration.xml", "ASCIIEventServerSettings.xml", "ASCIIScripts.xml",
             "CustomSituations.xml", "MonitorToCellMap.xml", "PresetMapping.xml", "StringToAlarmMap.xml"
         };
+
+        private readonly string _serviceFolder;
 
         public string Folder { get; }
 
@@ -69,7 +71,7 @@ namespace ASCIITranslatorConfigTool.Tests
             var settings = (SettingsService)FormatterServices.GetUninitializedObject(typeof(SettingsService));
             typeof(SettingsService).GetField("<CustomSituationList>k__BackingField", Private)
                 .SetValue(settings, new ObservableCollection<CustomSituationModel>());
-            typeof(SettingsService).GetField("_rootPath", Private).SetValue(null, Path.Combine(Folder, "service"));
+            typeof(SettingsService).GetField("_rootPath", Private).SetValue(null, _serviceFolder);
             typeof(SettingsService).GetMethod("ReloadSettings", Private).Invoke(settings, null);
             return settings;
         }
@@ -77,7 +79,7 @@ namespace ASCIITranslatorConfigTool.Tests
         /// <summary>
         ///     The service's configuration file of that name.
         /// </summary>
-        public string FilePath(string name) => Path.Combine(Folder, "service") + @"\" + name;
+        public string FilePath(string name) => _serviceFolder + @"\" + name;
 
         public static string Xml(object value)
         {
