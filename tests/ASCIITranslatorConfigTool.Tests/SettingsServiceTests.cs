@@ -75,7 +75,7 @@ namespace ASCIITranslatorConfigTool.Tests
         }
 
         [Fact]
-        public async Task ServerSettingsKeepBase64CredentialsAndPortSettings()
+        public async Task ServerSettingsReadBase64CredentialsSaveThemProtectedAndKeepPortSettings()
         {
             File.WriteAllText(_services.FilePath("ASCIIEventServerSettings.xml"),
                 "<ASCIIEventServerSettings><VxCoreAddress>127.0.0.1</VxCoreAddress><VxCorePort>443</VxCorePort>" +
@@ -84,6 +84,7 @@ namespace ASCIITranslatorConfigTool.Tests
             Assert.Equal("admin", settings.ASCIIEventServerSettings.VxUsername);
             Assert.Equal("secret", settings.ASCIIEventServerSettings.VxPassword);
 
+            settings.ASCIIEventServerSettings.VxPassword = "sécret";
             settings.ASCIIEventServerSettings.DebugLevel = 2;
             settings.ASCIIEventServerSettings.TryPresetIndex = false;
             settings.ASCIIEventServerSettings.EthernetSettings = new EthernetSettingsModel
@@ -97,11 +98,11 @@ namespace ASCIITranslatorConfigTool.Tests
             Assert.True(await settings.SaveASCIIEventServerSettings());
 
             var file = File.ReadAllText(_services.FilePath("ASCIIEventServerSettings.xml"));
-            Assert.Contains("<VxUsername>YWRtaW4=</VxUsername>", file);
-            Assert.Contains("<VxPassword>c2VjcmV0</VxPassword>", file);
+            Assert.Contains("<VxUsername>!!!", file);
+            Assert.Contains("<VxPassword>!!!", file);
             var loaded = _services.StartSettings().ASCIIEventServerSettings;
             Assert.Equal("admin", loaded.VxUsername);
-            Assert.Equal("secret", loaded.VxPassword);
+            Assert.Equal("sécret", loaded.VxPassword);
             Assert.Equal(2, loaded.DebugLevel);
             Assert.False(loaded.TryPresetIndex);
             Assert.Equal("UDP", loaded.EthernetSettings.ConnectionType);

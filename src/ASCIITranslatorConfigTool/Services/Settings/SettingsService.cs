@@ -145,11 +145,8 @@ namespace ASCIITranslatorConfigTool.Services.Settings
       }
       else
       {
-        byte[] convertedByte = Encoding.ASCII.GetBytes(ASCIIEventServerSettings.VxUsername);
-        ascii.VxUsername = Convert.ToBase64String(convertedByte);
-
-        byte[] convertedBytePass = Encoding.ASCII.GetBytes(ASCIIEventServerSettings.VxPassword);
-        ascii.VxPassword = Convert.ToBase64String(convertedBytePass);
+        ascii.VxUsername = Encrypt(ASCIIEventServerSettings.VxUsername);
+        ascii.VxPassword = Encrypt(ASCIIEventServerSettings.VxPassword);
       }
 
       if (!SaveConfiguration(GetFullPath(@"ASCIIEventServerSettings.xml"), ascii))
