@@ -63,8 +63,13 @@ namespace ASCIITranslatorConfigTool.Services.Settings
 
     public void Dispose()
     {
-      _monitorServiceStatusCts?.Cancel();
-      _monitorServiceStatusCts?.Dispose();
+      CancellationTokenSource monitorServiceStatusCts = _monitorServiceStatusCts;
+      monitorServiceStatusCts?.Cancel();
+      if (_monitorServiceStatusTask != null)
+      {
+        Task.WaitAny(_monitorServiceStatusTask);
+      }
+      monitorServiceStatusCts?.Dispose();
       _monitorServiceStatusTask?.Dispose();
     }
 
@@ -595,25 +600,30 @@ namespace ASCIITranslatorConfigTool.Services.Settings
 
     private void LocateService()
     {
-      ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Service");
-
-      foreach (ManagementBaseObject managementBaseObject in managementObjectSearcher.Get())
+      using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Service"))
+      using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
       {
-        if (string.IsNullOrEmpty((string)managementBaseObject["DisplayName"]) || (string)managementBaseObject["DisplayName"] != "ASCII Vx Translator Service")
+        foreach (ManagementBaseObject managementBaseObject in managementObjects)
         {
-          continue;
-        }
+          using (managementBaseObject)
+          {
+            if (string.IsNullOrEmpty((string)managementBaseObject["DisplayName"]) || (string)managementBaseObject["DisplayName"] != "ASCII Vx Translator Service")
+            {
+              continue;
+            }
 
-        string pathName = ((string)managementBaseObject["PathName"]).Replace("\"", string.Empty);
-        FileInfo fileInfo = new FileInfo(pathName);
-        if (!fileInfo.Exists)
-        {
-          continue;
-        }
+            string pathName = ((string)managementBaseObject["PathName"]).Replace("\"", string.Empty);
+            FileInfo fileInfo = new FileInfo(pathName);
+            if (!fileInfo.Exists)
+            {
+              continue;
+            }
 
-        ServiceVersion = FileVersionInfo.GetVersionInfo(pathName).FileVersion ?? string.Empty;
-        _rootPath = Path.GetDirectoryName(pathName);
-        _doesServiceExist = true;
+            ServiceVersion = FileVersionInfo.GetVersionInfo(pathName).FileVersion ?? string.Empty;
+            _rootPath = Path.GetDirectoryName(pathName);
+            _doesServiceExist = true;
+          }
+        }
       }
       if (_doesServiceExist || ServiceStatus == "Not Found")
       {
@@ -652,7 +662,7 @@ namespace ASCIITranslatorConfigTool.Services.Settings
 
           if (!_monitorServiceStatusCts.IsCancellationRequested)
           {
-            await Task.Delay(TimeSpan.FromSeconds(3));
+            await Task.Delay(TimeSpan.FromSeconds(3), _monitorServiceStatusCts.Token).ContinueWith(delay => { });
           }
         }
 
