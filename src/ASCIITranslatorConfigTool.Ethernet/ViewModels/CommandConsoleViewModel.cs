@@ -354,7 +354,15 @@ namespace ASCIITranslatorConfigTool.ViewModels
             WriteToConsole("Sending " + ( HasStringToAlarmMap ? "string" : "command" ) + $" {consoleCommand}");
             if (IsSerialConnection)
             {
-                _serialPort?.Write(consoleCommand);
+                try
+                {
+                    _serialPort?.Write(consoleCommand);
+                }
+                catch (Exception e)
+                {
+                    WriteToConsole("Failed to send command", e);
+                    CloseSerialPort();
+                }
             }
             else
             {
