@@ -142,6 +142,7 @@ namespace ASCIITranslatorConfigTool.Tests
             script.Actions.Add(new ActionModel { Name = ActionNames.GoToPreset, Camera = 8, Preset = "Door" });
             script.Actions.Add(new ActionModel { Name = ActionNames.RunPattern, Camera = 9, Pattern = "Tour" });
             script.Actions.Add(new ActionModel { Name = ActionNames.BookMark, Camera = 10, Description = "Alarm" });
+            script.Actions.Add(new ActionModel(new ASCIIEvents.Action { Name = "BookMark", Camera = "11", DeviceIP = "127.0.0.1", Relay = "2", State = "1" }));
             _services.Settings.ASCIIScripts.Scripts.Add(script);
             _services.Settings.ASCIIScripts.Scripts.Add(new ScriptModel { Name = "Empty", Number = 6 });
 
@@ -156,6 +157,9 @@ namespace ASCIITranslatorConfigTool.Tests
             Assert.Equal("Door", actions[3].Preset);
             Assert.Equal("Tour", actions[4].Pattern);
             Assert.Equal("Alarm", actions[5].Description);
+            Assert.Equal("127.0.0.1", actions[6].DeviceIp);
+            Assert.Equal(2, actions[6].Relay);
+            Assert.True(actions[6].State);
             Assert.Equal(TestServices.Xml(_services.Settings.ASCIIScripts.GetVxASCIIScripts()),
                 TestServices.Xml(loaded.ASCIIScripts.GetVxASCIIScripts()));
         }

@@ -263,6 +263,7 @@ namespace ASCIITranslatorConfigTool.Models
             {
                 Set(ref _name, value);
                 NotifyPropertyChanged(nameof(ActionDetail));
+                NotifyPropertyChanged(nameof(ActionDescription));
             }
         }
 
@@ -387,8 +388,11 @@ namespace ASCIITranslatorConfigTool.Models
                 case ActionNames.RunPattern:
                     return "RunPattern";
 
-                default:
+                case ActionNames.BookMark:
                     return "BookMark";
+
+                default:
+                    return "None";
             }
         }
 
@@ -564,6 +568,13 @@ namespace ASCIITranslatorConfigTool.Models
             if (Name == ActionNames.DisplayCamera || Name == ActionNames.GoToPreset || Name == ActionNames.RunPattern || Name == ActionNames.BookMark)
             {
                 action.Camera = Camera.ToString();
+            }
+
+            if (!string.IsNullOrEmpty(DeviceIp))
+            {
+                action.DeviceIP = DeviceIp;
+                action.Relay = Relay.ToString();
+                action.State = State ? "1" : "0";
             }
 
             return action;
