@@ -260,7 +260,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             HasScripts = SettingsService.ASCIIScripts?.Scripts?.Count > 0;
 
             AddAlarmCommand = new RelayCommand(ExecuteAddAlarmCommand);
-            AddAlarmSituationCommand = new RelayCommand<bool>(ExecuteAddAlarmSituationCommand);
+            AddAlarmSituationCommand = new RelayCommand<bool>(ExecuteAddAlarmSituationCommand, isOnState => SelectedAlarm != null);
             AddPropertyCommand = new RelayCommand<bool>(ExecuteAddPropertyCommand, isOnState => SelectedAlarm != null);
             AddScriptCommand = new RelayCommand<bool>(ExecuteAddScriptCommand, isOnState => (SelectedAlarm != null) && HasScripts);
             AlarmSelectionChangedCommand = new RelayCommand<SelectionChangedEventArgs>(ExecuteAlarmSelectionChangedCommand);
@@ -362,14 +362,13 @@ namespace ASCIITranslatorConfigTool.ViewModels
         {
             SituationTypeTextOff = string.Empty;
             SituationTypeTextOn = string.Empty;
+            SelectedScriptsOff.Clear();
+            SelectedScriptsOn.Clear();
 
             if (SelectedAlarm == null)
             {
                 return;
             }
-
-            SelectedScriptsOff.Clear();
-            SelectedScriptsOn.Clear();
 
             var scripts = SettingsService.ASCIIScripts.Scripts;
 
@@ -550,7 +549,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
                 int index = scriptCollection.IndexOf(scriptModel);
 
-                situationModel.ExecuteScripts.RemoveAt(index);
+                situationModel.ExecuteScripts.Remove(scriptModel.Number);
                 scriptCollection.RemoveAt(index);
                 NotifyPropertyChanged(isOnState ? nameof(SelectedScriptsOn) : nameof(SelectedScriptsOff));
                 SettingsService.SaveAlarmConfiguration();
@@ -642,8 +641,14 @@ namespace ASCIITranslatorConfigTool.ViewModels
             }
 
             int index = currentScriptCollection.IndexOf(scriptModel);
-            currentSituation.ExecuteScripts.RemoveAt(index);
-            currentSituation.ExecuteScripts.Insert(index, selectScriptVm.Script.Number);
+            int scriptIndex = currentSituation.ExecuteScripts.IndexOf(scriptModel.Number);
+            if (index < 0 || scriptIndex < 0)
+            {
+                return;
+            }
+
+            currentSituation.ExecuteScripts.RemoveAt(scriptIndex);
+            currentSituation.ExecuteScripts.Insert(scriptIndex, selectScriptVm.Script.Number);
             currentScriptCollection.RemoveAt(index);
             currentScriptCollection.Insert(index, selectScriptVm.Script);
 
