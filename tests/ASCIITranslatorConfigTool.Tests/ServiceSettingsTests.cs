@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using ASCIITranslatorConfigTool.Models;
 using ASCIITranslatorConfigTool.Services.Settings;
 using ASCIITranslatorConfigTool.Utils;
 using ASCIITranslatorConfigTool.ViewModels;
@@ -61,6 +62,20 @@ namespace ASCIITranslatorConfigTool.Tests
             Assert.Equal(8443, reloaded.VxCorePort);
             Assert.Equal("admin", reloaded.VxUsername);
             Assert.Equal("secret", loaded.ASCIIEventServerSettings.VxPassword);
+        }
+
+        [Fact]
+        public void ResponsesAreEnabledOnlyOverAConnectionThatCanAnswer()
+        {
+            var settings = _services.Settings;
+            settings.ASCIICommandConfig.Response = new ResponseModel { Ack = "ACK" };
+            settings.ASCIIEventServerSettings.SerialPortSettings = new SerialPortSettingsModel { PortName = "COM2" };
+            Assert.True(new ServiceSettingsViewModel().AreResponsesEnabled);
+
+            settings.ASCIICommandConfig.Response = new ResponseModel { Nack = "NAK" };
+            settings.ASCIIEventServerSettings.SerialPortSettings = null;
+            settings.ASCIIEventServerSettings.EthernetSettings = new EthernetSettingsModel { Address = "127.0.0.1", Port = "5001", ConnectionType = "TCP" };
+            Assert.False(new ServiceSettingsViewModel().AreResponsesEnabled);
         }
 
         [Fact]

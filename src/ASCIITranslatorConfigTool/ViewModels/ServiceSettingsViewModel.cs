@@ -706,14 +706,13 @@ namespace ASCIITranslatorConfigTool.ViewModels
             //ASCII Command Response
             AckResponse = SettingsService.ASCIICommandConfig?.Response?.Ack;
             NackResponse = SettingsService.ASCIICommandConfig?.Response?.Nack;
-            AreResponsesEnabled = (CanEnableResponses && !string.IsNullOrEmpty(AckResponse)) || !string.IsNullOrEmpty(NackResponse);
 
             // Local Settings
             IsCommandConsoleTabVisible = SettingsService.LocalSettings.IsCommandConsoleTabVisible;
             DefaultSituationPrefix = SettingsService.LocalSettings.DefaultSituationPrefix;
 
             // Initialize VxCore Address
-            if (!string.IsNullOrEmpty(SettingsService.ASCIIEventServerSettings.VxUsername) && VxCoreAddress != "10.221.213.232")
+            if (!string.IsNullOrEmpty(SettingsService.ASCIIEventServerSettings.VxCoreAddress) && SettingsService.ASCIIEventServerSettings.VxCoreAddress != "10.221.213.232")
                 VxCoreAddress = SettingsService.ASCIIEventServerSettings.VxCoreAddress;
 
             // Initialize Username
@@ -743,6 +742,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
             {
                 EthernetPort = "5000";
             }
+
+            AreResponsesEnabled = CanEnableResponses && (!string.IsNullOrEmpty(AckResponse) || !string.IsNullOrEmpty(NackResponse));
 
             // Port Names
             if (Constants.PortNameOptions != null && Constants.PortNameOptions.Count > 0)
