@@ -177,9 +177,9 @@ namespace ASCIITranslatorConfigTool.ViewModels
                 MonitorToCell.VxMonitorName = SelectedMonitor.Value.Value;
             }
 
-            // Otherwise, change the VxMonitor ID and VxMonitorName values based off of the selected monitor number
-            // textbox value.
-            else
+            // Otherwise, if the selected monitor number textbox value differs, change the VxMonitor ID and
+            // VxMonitorName values based off of it.
+            else if (MonitorToCell.VxMonitor != SelectedMonitorNumber)
             {
                 MonitorToCell.VxMonitor = SelectedMonitorNumber;
                 MonitorToCell.VxMonitorName = SelectedMonitorNumber.ToString();

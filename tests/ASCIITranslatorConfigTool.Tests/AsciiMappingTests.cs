@@ -32,9 +32,12 @@ namespace ASCIITranslatorConfigTool.Tests
             Assert.Equal(7, fromList.MonitorToCell.VxMonitor);
             Assert.Equal("Wall 7", fromList.MonitorToCell.VxMonitorName);
 
-            var edit = new AddOrEditMonitorToCellWindowViewModel(new MonitorToCellModel { ASCIIMonitor = 1, VxMonitor = 5, VxCell = 4 });
+            var edit = new AddOrEditMonitorToCellWindowViewModel(new MonitorToCellModel { ASCIIMonitor = 1, VxMonitor = 5, VxCell = 4, VxMonitorName = "Wall 5" });
             Assert.Equal(5, edit.SelectedMonitorNumber);
             Assert.Equal(4, edit.VxCell);
+            edit.SaveCommand.Execute(new TestWindow());
+            Assert.Equal(5, edit.MonitorToCell.VxMonitor);
+            Assert.Equal("Wall 5", edit.MonitorToCell.VxMonitorName);
         }
 
         [Fact]
