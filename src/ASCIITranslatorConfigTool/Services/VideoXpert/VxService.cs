@@ -338,13 +338,14 @@ namespace ASCIITranslatorConfigTool.Services.VideoXpert
         /// <returns>A Task that represents the operation</returns>
         public async Task Logout()
         {
-            if (_loginForeverCts != null)
+            var loginForeverCts = _loginForeverCts;
+            if (loginForeverCts != null)
             {
-                _loginForeverCts.Cancel();
+                loginForeverCts.Cancel();
                 await _loginForeverTask;
             }
 
-            if (!IsLoggedIn)
+            if (_system == null)
             {
                 Log.Debug("Unable to Logout, not logged in");
                 return;
@@ -359,7 +360,7 @@ namespace ASCIITranslatorConfigTool.Services.VideoXpert
                 _vxInfo = null;
                 _isOnline = false;
                 ConnectionChanged?.Invoke(this, _isOnline);
-            });
+            }, true);
         }
 
         #endregion Logout
