@@ -626,6 +626,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
                     }
                     else
                     {
+                        SelectedMonitor = null;
                         SelectedMonitorNumber = newAction.Monitor;
                     }
 
