@@ -12,9 +12,9 @@ namespace ASCIITranslatorConfigTool.Converters
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      if (Int32.TryParse(value?.ToString(), out _severity))
+      if (Int32.TryParse(value?.ToString(), out int severity))
       {
-        return MaxSeverity - _severity;
+        return MaxSeverity - severity;
       }
 
       return _severity;
@@ -22,9 +22,9 @@ namespace ASCIITranslatorConfigTool.Converters
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      if (Int32.TryParse(value?.ToString(), out _severity))
+      if (Int32.TryParse(value?.ToString(), out int severity))
       {
-        return MaxSeverity - _severity;
+        return MaxSeverity - severity;
       }
 
       return _severity;

@@ -185,7 +185,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
                 this._originalAlarmNumber = editAlarm.Number;
                 this.Alarm = new AlarmModel(editAlarm);
                 this.UseIntegrationId = this.Alarm.SourceDeviceId?.ToUpper() == "USE_INTEGRATION_ID";
-                var selectedProp = this.DeviceList.FirstOrDefault(dev => dev.Value == this.Alarm.SourceDeviceId);
+                var selectedProp = this.DeviceList.FirstOrDefault(dev => dev.Value == (this.Alarm.SourceDeviceId ?? "NONE"));
                 if (selectedProp != null)
                 {
                     this.SelectedDevice = selectedProp;

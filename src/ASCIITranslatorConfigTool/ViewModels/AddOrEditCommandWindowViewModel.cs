@@ -264,7 +264,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             }
 
             // Check if command value and delimiter combination is already used
-            if (SettingsService.ASCIICommandConfig.Commands.Where(dev => (dev.Value + dev.Delimiter != _originalCommandValue + _originalCommandDelimiter))
+            if (SettingsService.ASCIICommandConfig.Commands.Where(dev => !(dev.Value == _originalCommandValue && dev.Delimiter == _originalCommandDelimiter))
                 .Any(dev => dev.Value == CommandValue && dev.Delimiter == CommandDelimiter))
             {
                 UniqueErrorText = "A command with this combination of value and delimiter is already in use.";

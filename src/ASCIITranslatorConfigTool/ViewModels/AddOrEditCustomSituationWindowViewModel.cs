@@ -420,7 +420,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
                     OriginalSituationType = Situation.SituationType;
                 }
 
-                var device = DeviceList.FirstOrDefault(dev => dev.Value == Situation.SourceDeviceId);
+                var device = DeviceList.FirstOrDefault(dev => dev.Value == (Situation.SourceDeviceId ?? "NONE"));
                 if (device != null)
                 {
                     SelectedDevice = device;

@@ -138,7 +138,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
                 return;
             }
 
-            for (int i = SelectedCommand.Parameter.Min; i <= 20; i++)
+            for (int i = SelectedCommand.Parameter.Min; i < SelectedCommand.Parameter.Min + 20; i++)
             {
                 PotentialAsciiItems.Add(new PropertyModel(FormatAsciiKey(i),
                     string.Format(descriptionFormat, i)));
@@ -218,6 +218,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             SelectedCommand.Delimiter = viewModel.Command.Delimiter;
             SelectedCommand.Parameter = viewModel.Command.Parameter;
             SettingsService.SaveASCIICommandConfig();
+            UpdatePotentialAsciiItems();
             NotifyPropertyChanged(nameof(PotentialAsciiItems));
         }
 
