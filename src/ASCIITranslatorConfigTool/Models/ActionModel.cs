@@ -367,11 +367,11 @@ namespace ASCIITranslatorConfigTool.Models
         /// <summary>
         /// Get the string representation of an action name
         /// </summary>
-        /// <param name="state">The enum representing the action type</param>
+        /// <param name="name">The enum representing the action type</param>
         /// <returns>A string representation</returns>
-        public string GetActionNameString(ActionNames state)
+        public string GetActionNameString(ActionNames name)
         {
-            switch (state)
+            switch (name)
             {
                 case ActionNames.DisconnectCamera:
                     return "DisconnectCamera";

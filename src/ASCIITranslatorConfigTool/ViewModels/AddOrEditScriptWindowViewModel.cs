@@ -17,8 +17,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
     {
         private string _actionDescription;
         private ObservableCollection<ActionModel> _actions;
-        private string _alarmName;
-        private int _alarmNumber;
+        private string _scriptName;
+        private int _scriptNumber;
         private int _camera;
         private int _cell;
         private ObservableCollection<DataSource> _dataSourceList;
@@ -229,10 +229,10 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
         public string ScriptName
         {
-            get => _alarmName;
+            get => _scriptName;
             set
             {
-                Set(ref _alarmName, value);
+                Set(ref _scriptName, value);
                 NameErrorText = string.Empty;
             }
         }
@@ -240,10 +240,10 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
         public int ScriptNumber
         {
-            get => _alarmNumber;
+            get => _scriptNumber;
             set
             {
-                Set(ref _alarmNumber, value);
+                Set(ref _scriptNumber, value);
                 NumberErrorText = string.Empty;
             }
         }

@@ -468,10 +468,10 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
                         if (deleteOnSituation)
                         {
-                            CustomSituationModel os = VxService.AllSituations.FirstOrDefault(sit => sit.SituationType == SelectedAlarm.OnSituation.Type);
-                            if (os != null)
+                            CustomSituationModel onSituation = VxService.AllSituations.FirstOrDefault(sit => sit.SituationType == SelectedAlarm.OnSituation.Type);
+                            if (onSituation != null)
                             {
-                                VxService.DeleteSituation(os);
+                                VxService.DeleteSituation(onSituation);
                             }
                         }
                     }
@@ -489,10 +489,10 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
                         if (deleteOnSituation)
                         {
-                            CustomSituationModel os = SettingsService.CustomSituationList.FirstOrDefault(sit => sit.SituationType == SelectedAlarm.OnSituation.Type);
-                            if (os != null)
+                            CustomSituationModel onSituation = SettingsService.CustomSituationList.FirstOrDefault(sit => sit.SituationType == SelectedAlarm.OnSituation.Type);
+                            if (onSituation != null)
                             {
-                                SettingsService.CustomSituationList.Remove(os);
+                                SettingsService.CustomSituationList.Remove(onSituation);
                             }
                         }
                     }

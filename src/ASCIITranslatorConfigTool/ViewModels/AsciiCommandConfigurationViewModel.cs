@@ -247,9 +247,9 @@ namespace ASCIITranslatorConfigTool.ViewModels
             const string message =
                 "Are you sure you want to restore the default Command Configuration?\n\nWarning: This will overwrite any configuration changes that have been made.";
             var cancelButton = new DialogButtonDefaultCancel("Cancel");
-            var deleteButton = new DialogButtonModel("Confirm");
+            var confirmButton = new DialogButtonModel("Confirm");
 
-            var dialog = new ConfirmationDialogViewModel("Restore Command Configuration", message, new DialogButtonModel[] { cancelButton, deleteButton });
+            var dialog = new ConfirmationDialogViewModel("Restore Command Configuration", message, new DialogButtonModel[] { cancelButton, confirmButton });
             bool? result = WindowManager.ShowConfirmationDialog(dialog);
             if (result == false)
             {

@@ -153,8 +153,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
 		private void ExecuteAddSituationCommand()
 		{
 			AddOrEditCustomSituationWindowViewModel addOrEditCustomSituationWindowViewModel = new AddOrEditCustomSituationWindowViewModel(null, false);
-			bool? flag = DialogService.ShowModalDialog<AddOrEditCustomSituationWindow>(addOrEditCustomSituationWindowViewModel, Application.Current.MainWindow, null);
-			if (flag != false)
+			bool? result = DialogService.ShowModalDialog<AddOrEditCustomSituationWindow>(addOrEditCustomSituationWindowViewModel, Application.Current.MainWindow, null);
+			if (result != false)
 			{
 				CustomSituationModel customSituationModel = new CustomSituationModel(addOrEditCustomSituationWindowViewModel.Situation);
 				SettingsService.CustomSituationList.Add(customSituationModel);
@@ -174,8 +174,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
 			{
 				if (SelectedSituations != null)
 				{
-					string str = (SelectedSituations.Count > 1 ? "the selected situations" : "the situation \"" + SelectedSituation.Name + "\"");
-					DeleteOptionSelectionWindowViewModel deleteOptionSelectionWindowViewModel = new DeleteOptionSelectionWindowViewModel(VxService.IsLoggedIn, false, str, "Custom Situation(s)");
+					string name = (SelectedSituations.Count > 1 ? "the selected situations" : "the situation \"" + SelectedSituation.Name + "\"");
+					DeleteOptionSelectionWindowViewModel deleteOptionSelectionWindowViewModel = new DeleteOptionSelectionWindowViewModel(VxService.IsLoggedIn, false, name, "Custom Situation(s)");
 					DialogService.ShowModalDialog<DeleteOptionSelectionWindow>(deleteOptionSelectionWindowViewModel, null, null);
 					if (deleteOptionSelectionWindowViewModel.Result != DeviceDeleteOptions.Cancel)
 					{
@@ -206,8 +206,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
 		private void ExecuteDuplicateSituationCommand()
 		{
 			AddOrEditCustomSituationWindowViewModel addOrEditCustomSituationWindowViewModel = new AddOrEditCustomSituationWindowViewModel(SelectedSituation, true);
-			bool? flag = DialogService.ShowModalDialog<AddOrEditCustomSituationWindow>(addOrEditCustomSituationWindowViewModel, Application.Current.MainWindow, null);
-			if (flag != false)
+			bool? result = DialogService.ShowModalDialog<AddOrEditCustomSituationWindow>(addOrEditCustomSituationWindowViewModel, Application.Current.MainWindow, null);
+			if (result != false)
 			{
 				CustomSituationModel customSituationModel = new CustomSituationModel(addOrEditCustomSituationWindowViewModel.Situation);
 				SettingsService.CustomSituationList.Add(customSituationModel);
@@ -218,8 +218,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
 		private void ExecuteEditSituationCommand()
 		{
 			AddOrEditCustomSituationWindowViewModel addOrEditCustomSituationWindowViewModel = new AddOrEditCustomSituationWindowViewModel(SelectedSituation, false);
-			bool? flag = DialogService.ShowModalDialog<AddOrEditCustomSituationWindow>(addOrEditCustomSituationWindowViewModel, Application.Current.MainWindow, null);
-			if (flag != false)
+			bool? result = DialogService.ShowModalDialog<AddOrEditCustomSituationWindow>(addOrEditCustomSituationWindowViewModel, Application.Current.MainWindow, null);
+			if (result != false)
 			{
 				SelectedSituation.UpdateSituationDetails(addOrEditCustomSituationWindowViewModel.Situation);
 				SettingsService.SaveCustomSituations();
@@ -256,9 +256,9 @@ namespace ASCIITranslatorConfigTool.ViewModels
 			}
 			if ((SelectedSituation.GetSnoozeIntervals()?.Count ?? 0) > 0 && SelectedSituation.Notification == NotificationType.BannerRequiringAcknowledgement)
 			{
-				IEnumerable<uint> array = SelectedSituation.GetSnoozeIntervals().Select((int interval) => new TimeOptionModel(0u, (uint)interval)).Select((TimeOptionModel t) => t.TotalMinutes);
-				string str = string.Join(", ", array);
-				NotificationDetails.Add(PhoenixStrings.SnoozeOptionsLabel + " " + str);
+				IEnumerable<uint> snoozeMinutes = SelectedSituation.GetSnoozeIntervals().Select((int interval) => new TimeOptionModel(0u, (uint)interval)).Select((TimeOptionModel t) => t.TotalMinutes);
+				string snoozeOptions = string.Join(", ", snoozeMinutes);
+				NotificationDetails.Add(PhoenixStrings.SnoozeOptionsLabel + " " + snoozeOptions);
 			}
 			if (SelectedSituation.AutoAcknowledge >= 0)
 			{

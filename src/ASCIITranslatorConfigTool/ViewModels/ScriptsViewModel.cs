@@ -75,8 +75,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
             var result = DialogService.ShowModalDialog<AddOrEditScriptWindow>(viewModel);
             if (result == false)
                 return;
-            var webhook = new ScriptModel(viewModel.Script);
-            SettingsService.ASCIIScripts.Scripts.Add(webhook);
+            var script = new ScriptModel(viewModel.Script);
+            SettingsService.ASCIIScripts.Scripts.Add(script);
             SettingsService.SaveASCIIScripts();
             NotifyPropertyChanged("SelectedActions");
         }
@@ -133,8 +133,8 @@ namespace ASCIITranslatorConfigTool.ViewModels
             var result = DialogService.ShowModalDialog<AddOrEditScriptWindow>(viewModel);
             if (result == false)
                 return;
-            var webhook = new ScriptModel(viewModel.Script);
-            SettingsService.ASCIIScripts.Scripts.Add(webhook);
+            var script = new ScriptModel(viewModel.Script);
+            SettingsService.ASCIIScripts.Scripts.Add(script);
             SettingsService.SaveASCIIScripts();
             NotifyPropertyChanged("SelectedActions");
         }

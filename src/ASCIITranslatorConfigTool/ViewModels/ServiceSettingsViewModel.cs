@@ -69,7 +69,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
         public ServiceSettingsViewModel()
         {
-            SettingsService.ServiceStatusChanged += ServiceControlOnServiceStatusChanged;
+            SettingsService.ServiceStatusChanged += SettingsServiceOnServiceStatusChanged;
             SettingsService.ConfigFileUpdated += SettingsServiceOnConfigFileUpdated;
 
             //Commands
@@ -755,7 +755,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             }
         }
 
-        private void ServiceControlOnServiceStatusChanged(object sender, string status)
+        private void SettingsServiceOnServiceStatusChanged(object sender, string status)
         {
             ServiceStatus = status;
             StartServiceLabel = ServiceStatus == "Running" ? "Restart" : "Start";

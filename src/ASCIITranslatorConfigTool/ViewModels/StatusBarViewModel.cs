@@ -23,7 +23,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
             SetLoginStatus(VxService.LoginResult);
 
             VxService.ConnectionChanged += VxServiceOnConnectionChanged;
-            SettingsService.ServiceStatusChanged += ServiceControlOnServiceStatusChanged;
+            SettingsService.ServiceStatusChanged += SettingsServiceOnServiceStatusChanged;
             SettingsService.ConfigFileUpdated += SettingsServiceOnConfigFileUpdated;
 
             ServiceStatus = SettingsService.ServiceStatus;
@@ -70,7 +70,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
         #region Event Handlers
 
-        private void ServiceControlOnServiceStatusChanged(object sender, string status)
+        private void SettingsServiceOnServiceStatusChanged(object sender, string status)
         {
             ServiceStatus = status;
 
