@@ -516,8 +516,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
                 return;
             }
 
-            var index = 0;
-            index = Actions.IndexOf(SelectedAction);
+            var index = Actions.IndexOf(SelectedAction);
             SelectedAction = null;
             Actions.RemoveAt(index);
         }
@@ -561,7 +560,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
 
         private void ExecuteSaveCommand(ICloseable window)
         {
-            if (!(window is ICloseable))
+            if (window == null)
             {
                 return;
             }

@@ -197,7 +197,7 @@ namespace ASCIITranslatorConfigTool.ViewModels
 			}
 			catch (Exception exception)
 			{
-				Log.Exception(exception, "Failed to delete custom situation(s)", "ExecuteDeleteSituationCommand", 191);
+				Log.Exception(exception, "Failed to delete custom situation(s)");
 				ErrorDialogViewModel errorDialogViewModel = new ErrorDialogViewModel(PhoenixStrings.FailedDialogTitle, "Failed to delete custom situation(s):", exception.Message, 300);
 				WindowManager.ShowErrorDialog(errorDialogViewModel);
 			}
@@ -256,13 +256,13 @@ namespace ASCIITranslatorConfigTool.ViewModels
 			}
 			if ((SelectedSituation.GetSnoozeIntervals()?.Count ?? 0) > 0 && SelectedSituation.Notification == NotificationType.BannerRequiringAcknowledgement)
 			{
-				IEnumerable<uint> snoozeMinutes = SelectedSituation.GetSnoozeIntervals().Select((int interval) => new TimeOptionModel(0u, (uint)interval)).Select((TimeOptionModel t) => t.TotalMinutes);
+				IEnumerable<uint> snoozeMinutes = SelectedSituation.GetSnoozeIntervals().Select((int interval) => new TimeOptionModel(0, (uint)interval)).Select((TimeOptionModel t) => t.TotalMinutes);
 				string snoozeOptions = string.Join(", ", snoozeMinutes);
 				NotificationDetails.Add(PhoenixStrings.SnoozeOptionsLabel + " " + snoozeOptions);
 			}
 			if (SelectedSituation.AutoAcknowledge >= 0)
 			{
-				TimeOptionModel timeOptionModel = new TimeOptionModel(0u, (uint)SelectedSituation.AutoAcknowledge);
+				TimeOptionModel timeOptionModel = new TimeOptionModel(0, (uint)SelectedSituation.AutoAcknowledge);
 				NotificationDetails.Add(PhoenixStrings.AutoAckBannerAfterLabel + " " + timeOptionModel.FriendlyName);
 			}
 		}
@@ -270,22 +270,18 @@ namespace ASCIITranslatorConfigTool.ViewModels
 		private void VxServiceOnDeviceListUpdated(object sender, EventArgs args)
 		{
 			IList<VxSdkNet.Device> allDevices = VxService.AllDevices;
-			using (IEnumerator<CustomSituationModel> enumerator = SettingsService.CustomSituationList.GetEnumerator())
+			foreach (CustomSituationModel current in SettingsService.CustomSituationList)
 			{
-				while (enumerator.MoveNext())
+				if (current.SourceDeviceId == "USE_INTEGRATION_ID")
 				{
-					CustomSituationModel current = enumerator.Current;
-					if (current.SourceDeviceId == "USE_INTEGRATION_ID")
+					current.SourceDeviceName = "[Integration ID]";
+				}
+				else
+				{
+					VxSdkNet.Device device = allDevices.FirstOrDefault((VxSdkNet.Device dev) => dev.Id == current.SourceDeviceId);
+					if (device != null)
 					{
-						current.SourceDeviceName = "[Integration ID]";
-					}
-					else
-					{
-						VxSdkNet.Device device = allDevices.FirstOrDefault((VxSdkNet.Device dev) => dev.Id == current.SourceDeviceId);
-						if (device != null)
-						{
-							current.SourceDeviceName = device.Name;
-						}
+						current.SourceDeviceName = device.Name;
 					}
 				}
 			}
