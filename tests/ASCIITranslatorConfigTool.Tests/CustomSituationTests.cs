@@ -124,6 +124,9 @@ namespace ASCIITranslatorConfigTool.Tests
             Assert.True(new CustomSituationModel(new ASCIIEvents.CustomSituation { Notify = true }).IsBannerSelected);
             Assert.True(new CustomSituationModel(new ASCIIEvents.CustomSituation { Notify = true, AckNeeded = true }).IsAckSelected);
             Assert.Equal(SituationType.Unknown, new CustomSituationModel("Door", "camera/door").Type);
+
+            var snoozing = new CustomSituationModel(new ASCIIEvents.CustomSituation { SnoozeIntervals = "60,300,900" });
+            Assert.Equal(new uint[] { 1, 5, 15 }, snoozing.GetSnoozeIntervals().Select(interval => new TimeOptionModel(0, (uint)interval).TotalMinutes));
         }
 
         private static CustomSituationModel Save(Action<AddOrEditCustomSituationWindowViewModel> edit)

@@ -13,6 +13,7 @@ namespace ASCIITranslatorConfigTool.Models
         {
             TotalSeconds = minutes * 60;
             TotalSeconds += seconds;
+            TotalMinutes = TotalSeconds / 60;
         }
 
         public string FriendlyName
